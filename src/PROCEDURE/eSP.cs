@@ -1,0 +1,4 @@
+public enum eSP
+{
+    SP_COUNT
+}
