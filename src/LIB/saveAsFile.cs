@@ -6,10 +6,10 @@ namespace MelreVo.LIB
     /// <summary>
     /// 에러 로그를 Write하는 기능
     /// </summary>
-    public static class saveAsFile
+    public class saveAsFile
     {
         public static string filePath = @"C:\POPLog";
-        public static void Write(string log)
+        public void Write(string log)
         {
             if (!Directory.Exists(filePath)) Directory.CreateDirectory(filePath);
             {
