@@ -34,19 +34,19 @@ namespace MelreVo.LIB
                 Conn.ConnectionString = _mConString;
                 Conn.Open();
 
-                SqlDataAdapter strSQL = new SqlDataAdapter(procedure.ToString(), Conn);
-                strSQL.SelectCommand.CommandType = CommandType.StoredProcedure;
+                SqlDataAdapter adapter = new SqlDataAdapter(procedure.ToString(), Conn);
+                adapter.SelectCommand.CommandType = CommandType.StoredProcedure;
 
                 foreach (SqlParameter param in setProcParam(ModelField, CommonField))
                 {
-                    strSQL.SelectCommand.Parameters.Add(param);
+                    adapter.SelectCommand.Parameters.Add(param);
                 }
 
                 DataSet result = new DataSet();
-                var objFillValue = strSQL.Fill(result);
-                strError = strSQL.SelectCommand.Parameters["@sVal"].Value.ToString();
+                var objFillValue = adapter.Fill(result);
+                strError = adapter.SelectCommand.Parameters["@sVal"].Value.ToString();
 
-                var val11 = strSQL.SelectCommand.Parameters["@TotalQuery"].Value;
+                var val11 = adapter.SelectCommand.Parameters["@TotalQuery"].Value;
                 TotalQuery = Convert.ToInt32(val11);
 
                 Conn.Close();
@@ -61,27 +61,27 @@ namespace MelreVo.LIB
 
         }
 
-        public static List<SqlParameter> setProcParam(object model1, object model2 = null)
+        public static List<SqlParameter> setProcParam(object ModelField, object CommonField = null)
         {
             List<SqlParameter> lstParams = new List<SqlParameter>();
 
-            if (model1 != null)
+            if (ModelField != null)
             {
-                foreach (PropertyInfo name in model1.GetType().GetProperties())
+                foreach (PropertyInfo pi in ModelField.GetType().GetProperties())
                 {
-                    var val = name.GetValue(model1, null);
+                    var val = pi.GetValue(ModelField, null);
                     if (val != null)
-                        lstParams.Add(new SqlParameter("@" + name.Name, val));
+                        lstParams.Add(new SqlParameter("@" + pi.Name, val));
                 }
 
             }
-            if (model2 != null)
+            if (CommonField != null)
             {
-                foreach (PropertyInfo name in model2.GetType().GetProperties())
+                foreach (PropertyInfo pi in CommonField.GetType().GetProperties())
                 {
-                    var val = name.GetValue(model2, null);
+                    var val = pi.GetValue(CommonField, null);
                     if (val != null)
-                        lstParams.Add(new SqlParameter("@" + name.Name, val));
+                        lstParams.Add(new SqlParameter("@" + pi.Name, val));
                 }
             }
 
