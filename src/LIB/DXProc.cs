@@ -1,5 +1,4 @@
 using System;
-using System.Data;
 
 namespace MelreVo.LIB
 {
@@ -13,7 +12,7 @@ namespace MelreVo.LIB
                 int? TotalQuery = 0;
 
                 ENTITIES.Common _common = new ENTITIES.Common();
-                DataTable dt = DbMsSQL.mProcDT(esp, item, _common, ref strErr, ref TotalQuery);
+                DbMsSQL.mProcDT(esp, item, _common, ref strErr, ref TotalQuery);
 
                 if (strErr != "")
                 {

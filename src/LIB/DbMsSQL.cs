@@ -43,11 +43,10 @@ namespace MelreVo.LIB
                 }
 
                 DataSet result = new DataSet();
-                var objFillValue = adapter.Fill(result);
+                adapter.Fill(result);
                 strError = adapter.SelectCommand.Parameters["@sVal"].Value.ToString();
 
-                var val11 = adapter.SelectCommand.Parameters["@TotalQuery"].Value;
-                TotalQuery = Convert.ToInt32(val11);
+                TotalQuery = Convert.ToInt32(adapter.SelectCommand.Parameters["@TotalQuery"].Value);
 
                 Conn.Close();
                 return result;
